@@ -118,7 +118,7 @@ namespace Utils
             }
         }
 
-        public List<RecentFileList> supportedFileTypes = new List<RecentFileList>();
+        public List<GetFilesHistoryList> supportedFileTypes = new List<GetFilesHistoryList>();
 
         public static string projectFolderMainLocation = Directory.GetParent(Directory.GetParent(Directory.GetParent( Application.ExecutablePath).FullName).FullName).FullName + @"\RepetrelProjects\";
         /// <summary>

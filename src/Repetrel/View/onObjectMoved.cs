@@ -11,5 +11,5 @@ namespace Repetrel.View
     /// Define the delegate of onObjectSelected event
     /// </summary>
     /// <param name="selModel"></param>
-    public delegate void onObjectSelected(ThreeDModel selModel);
+    public delegate void onObjectSelected(Utils.StlObject selModel);
 }
