@@ -504,8 +504,7 @@ namespace Utils
                 case "GCODE": Settings1.Default.RecentGcodeFileNames = fileHistory;break;
                 case "PCODE": Settings1.Default.RecentPcodeFileNames = fileHistory;break;
                 case "STL":   Settings1.Default.RecentStlFileNames = fileHistory;break;
-                // Only "STP" is written here, while reading maps both STEP and STP to the same
-                // setting. Saving a .STEP file therefore lands in the unsupported list.
+                case "STEP":
                 case "STP":   Settings1.Default.RecentStepFileNames = fileHistory;break;
                 case "SVG":
                 case "ICESVG":
@@ -524,7 +523,9 @@ namespace Utils
                 case "JPEG":
                 case "TIF":
                 case "PNG":
-                case "BMP": Settings1.Default.RecentHyBitmapFileNames = fileHistory; break;
+                case "BMP":
+                case "HYBMP": Settings1.Default.RecentHyBitmapFileNames = fileHistory; break;
+                case "PLY": Settings1.Default.RecentPlyFileNames = fileHistory; break;
                 case "PCD": Settings1.Default.RecentPCDFileNames = fileHistory; break;
                 case "PDF": Settings1.Default.RecentPDFFileNames = fileHistory; break;
                 case "CSV": Settings1.Default.RecentCSVFileNames = fileHistory; break;

@@ -74,9 +74,10 @@ namespace Utils
                 }
                 else
                     cur = cur.Next;
-
-                // The bounds skip the first point, so a path whose first point is extreme gets a
-                // bound that leaves it out.
+            }
+            // The bounds cover every point that is kept.
+            for (cur = p.First; cur != null; cur = cur.Next)
+            {
                 minx = minx < cur.Value.X ? minx : cur.Value.X;
                 maxx = maxx > cur.Value.X ? maxx : cur.Value.X;
                 miny = miny < cur.Value.Y ? miny : cur.Value.Y;

@@ -409,6 +409,26 @@ namespace Utils
         /// </summary>
         public void SaveModel(string filename, Matrix4 transmat)
         {
+            // Binary layout as LoadBytes reads it; each vertex is transformed, and the normal is
+            // that of the transformed face.
+            using (BinaryWriter w = new BinaryWriter(File.Create(filename)))
+            {
+                w.Write(new byte[80]);
+                w.Write(Faces.Count);
+                foreach (STLTriangle tri in Faces)
+                {
+                    Vector3 p1 = Vector3.TransformPosition(tri.p1, transmat);
+                    Vector3 p2 = Vector3.TransformPosition(tri.p2, transmat);
+                    Vector3 p3 = Vector3.TransformPosition(tri.p3, transmat);
+                    foreach (Vector3 v in new[] { Vector3.Normalize(tri.Normal(p1, p2, p3)), p1, p2, p3 })
+                    {
+                        w.Write(v.X);
+                        w.Write(v.Y);
+                        w.Write(v.Z);
+                    }
+                    w.Write((UInt16)0);
+                }
+            }
         }
 
         /// <summary>
