@@ -52,10 +52,11 @@ namespace Example
                 do
                 {
                     PointF end = contour[contour.Count - 1];
-                    next = left.FindIndex(s => Coord3D.DistanceSquared(s.p[0], end) < 1e-8f || Coord3D.DistanceSquared(s.p[1], end) < 1e-8f);
+                    Func<PointF, bool> meets = point => Coord3D.DistanceSquared(point, end) < 1e-8f;
+                    next = left.FindIndex(s => meets(s.p[0]) || meets(s.p[1]));
                     if (next >= 0)
                     {
-                        contour.Add(Coord3D.DistanceSquared(left[next].p[0], end) < 1e-8f ? left[next].p[1] : left[next].p[0]);
+                        contour.Add(meets(left[next].p[0]) ? left[next].p[1] : left[next].p[0]);
                         left.RemoveAt(next);
                     }
                 } while (next >= 0);
