@@ -46,6 +46,10 @@ namespace Tests
                 File.Delete(gone);
                 Assert.DoesNotContain(gone, Recent("STL"));
                 Assert.DoesNotContain(a, Recent("GCODE"));
+
+                List<string> before = Recent("STL");
+                Assert.False(RegMemory.RegisterFileToOpen(gone));
+                Assert.Equal(before, Recent("STL"));
             }
         }
 

@@ -397,8 +397,11 @@ namespace Utils
 
         public static bool RegisterFileToOpen(string FileToRegeister)
         {
-            // GetAttributes throws for a path that does not exist, so a missing file raises an
-            // exception here rather than returning false.
+            // A path that is neither a file nor a directory is not registered.
+            if (!File.Exists(FileToRegeister) && !Directory.Exists(FileToRegeister))
+            {
+                return false;
+            }
             FileAttributes attr = File.GetAttributes(FileToRegeister);
             if ((attr & FileAttributes.Directory) == FileAttributes.Directory)
             {
