@@ -35,6 +35,9 @@ namespace Tests
                 Utils.Utils.CopyFilesRecursively(source.Path, target.Path);
                 Assert.Equal("a", File.ReadAllText(Path.Combine(target.Path, "a.txt")));
                 Assert.Equal("b", File.ReadAllText(Path.Combine(target.Path, "sub", "b.txt")));
+                string into = Path.Combine(target.Path, "new");
+                Utils.Utils.CopyFilesRecursively(Path.Combine(source.Path, "sub"), into);
+                Assert.Equal("b", File.ReadAllText(Path.Combine(into, "b.txt")));
 
                 string copy = Path.Combine(target.Path, "copy");
                 Utils.Utils.CopyFilesRecursively(Path.Combine(source.Path, "missing"), copy);
@@ -48,6 +51,8 @@ namespace Tests
             List<string> names = new List<string> { "layer_10.png", "layer_2.png", "cover.png", "layer_1.png" };
             names.Sort(new ComparerN());
             Assert.Equal(new[] { "cover.png", "layer_1.png", "layer_2.png", "layer_10.png" }, names);
+            Assert.Equal(-1, ComparerN.getIndex("notes"));
+            Assert.Equal(-1, ComparerN.getIndex("v1.2_3"));
         }
 
         [Fact]

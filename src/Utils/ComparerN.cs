@@ -14,11 +14,12 @@ namespace Utils
         {
             int iFrom = filename.LastIndexOf("_");
             int iEnd = filename.LastIndexOf(".");
-            // Throws when there is no dot, or when the dot comes before the last underscore.
-            string v = filename.Substring(iFrom+1, iEnd - iFrom - 1);
             int x = -1;
             try
             {
+                // Substring throws when there is no dot, or when the dot comes before the last
+                // underscore, and the name then gets -1 too.
+                string v = filename.Substring(iFrom+1, iEnd - iFrom - 1);
                 x = Convert.ToInt32(v.ToString());
             }
             catch

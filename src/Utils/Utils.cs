@@ -59,21 +59,21 @@ namespace Utils
         }
 
         /// <summary>
-        /// A missing source does nothing. Folders are made first so each file copy has its target
-        /// directory.
+        /// A missing source does nothing. The target and its folders are made first so each file
+        /// copy has its target directory.
         /// </summary>
         public static void CopyFilesRecursively(string sourcePath, string targetPath)
         {
             if (!System.IO.Directory.Exists(sourcePath))
                 return;
+            System.IO.Directory.CreateDirectory(targetPath);
 
             //Now Create all of the directories
             foreach (string dirPath in System.IO.Directory.GetDirectories(sourcePath, "*",
                 System.IO.SearchOption.AllDirectories))
             {
-                // Replace swaps every occurrence of sourcePath in the path, not only the leading
-                // one.
-                System.IO.Directory.CreateDirectory(dirPath.Replace(sourcePath, targetPath));
+                // Only the leading sourcePath is swapped for targetPath.
+                System.IO.Directory.CreateDirectory(targetPath + dirPath.Substring(sourcePath.Length));
             }
 
             //Copy all the files & Replaces any files with the same name
@@ -81,7 +81,7 @@ namespace Utils
                 System.IO.SearchOption.AllDirectories))
             {
                 // Existing files in the target are overwritten.
-                System.IO.File.Copy(newPath, newPath.Replace(sourcePath, targetPath), true);
+                System.IO.File.Copy(newPath, targetPath + newPath.Substring(sourcePath.Length), true);
             }
         }
     }
