@@ -157,6 +157,7 @@ namespace Tests
                     draw();
                     Assert.False(model.IsUpdateVBOs);
                     Assert.NotNull(model.bufs);
+                    Assert.Equal(new[] { 0, 1, 2, 3, 4, 5 }, model.indices);
                     Assert.Equal(new byte[] { 255, 0, 0 }, Pixel(48, 32));
                     Assert.Equal(new byte[] { 0, 0, 0 }, Pixel(16, 32));
                 }

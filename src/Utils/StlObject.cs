@@ -277,6 +277,7 @@ namespace Utils
                     tri.p3 = new Vector3(BitConverter.ToSingle(bytes, m), BitConverter.ToSingle(bytes, m + 4), BitConverter.ToSingle(bytes, m + 8));
                     m += 12;
                     tri.normal = Vector3.Normalize(tri.normal);
+                    tri.z_angle = Coord3D.AngleBetween(Vector3.UnitZ, tri.normal);
                     Faces.Add(tri);
 
                     // Read only to step past the 2-byte attribute field.
@@ -319,9 +320,10 @@ namespace Utils
             if (!fileName.ToUpper().EndsWith("STL")) return false;
             if (!File.Exists(fileName)) return false;
             this.fileName = fileName;
+            FileStream fs = null;
             try
             {
-                FileStream fs = File.OpenRead(fileName);
+                fs = File.OpenRead(fileName);
                 // The 80-byte header is read and discarded; only the count after it is used.
                 byte[] bytes = new byte[80];
                 ReadArray(fs, bytes);
@@ -380,7 +382,8 @@ namespace Utils
             catch (Exception)
             {
                 // Any read or parse error ends here with false, after Release has run and fileName
-                // has been set.
+                // has been set. The file is closed first.
+                if (fs != null) fs.Close();
                 return false;
             }
             return true;
@@ -550,7 +553,6 @@ namespace Utils
 
             GL.Disable(EnableCap.Normalize);
             GL.Material(MaterialFace.FrontAndBack, MaterialParameter.Specular, new Color4(0, 0, 0, 1));
-            GL.End();
             GL.Disable(EnableCap.Normalize);
 
             GL.PopMatrix();
@@ -650,7 +652,7 @@ namespace Utils
             int n = Faces.Count;
             float[] verts = new float[n * 3 * 3];        //点
             if (indices != null) indices = null;
-            indices = new int[n * 3 * 3];        //索引，必需
+            indices = new int[n * 3];        //索引，必需
             float[] normals = new float[n * 3 * 3];      //法向量
 
             int j = 0;
@@ -685,19 +687,13 @@ namespace Utils
                     normals[k + 6] = Faces[i].normal.X;
                     normals[k + 7] = Faces[i].normal.Y;
                     normals[k + 8] = Faces[i].normal.Z;
-                    indices[j] = j;
-                    indices[j + 1] = j + 1;
-                    indices[j + 2] = j + 2;
-                    indices[j + 3] = j + 3;
-                    indices[j + 4] = j + 4;
-                    indices[j + 5] = j + 5;
-                    indices[j + 6] = j + 6;
-                    indices[j + 7] = j + 7;
-                    indices[j + 8] = j + 8;
+                    // One index per vertex: face i's vertices are 3i to 3i+2.
+                    indices[i * 3] = i * 3;
+                    indices[i * 3 + 1] = i * 3 + 1;
+                    indices[i * 3 + 2] = i * 3 + 2;
                     k += 9;
                     j += 9;
                 }
-                GL.GenBuffers(3, bufs);// 开启3个缓冲对象
                 GL.BindBuffer(BufferTarget.ArrayBuffer, bufs[0]);
                 // Sizes are in bytes, 4 per float or int.
                 GL.BufferData(BufferTarget.ArrayBuffer, (IntPtr)(verts.Length * 4), verts, BufferUsageHint.StaticDraw);
