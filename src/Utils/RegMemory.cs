@@ -560,6 +560,7 @@ namespace Utils
             RegistryKey rk = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Repetrel");
             string urKey = FileTypeExtension + "Directory";
             object urVal = rk.GetValue(urKey);
+            rk.Close();
             if (urVal == null)
             {
                 return "";
@@ -797,10 +798,11 @@ namespace Utils
             System.Windows.Forms.Screen s = System.Windows.Forms.Screen.FromControl(f);
             int screenId = 0;
             int i = 0;
-            // Reference comparison against AllScreens. If no screen matches, the index stays 0.
+            // Screens compare by Equals, since FromControl makes a new Screen object. If no screen
+            // matches, the index stays 0.
             foreach (System.Windows.Forms.Screen ss in System.Windows.Forms.Screen.AllScreens)
             {
-                if (ss == s)
+                if (ss.Equals(s))
                     screenId = i;
                 i++;
             }
