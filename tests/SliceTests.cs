@@ -25,12 +25,13 @@ namespace Tests
         }
 
         /// <summary>
-        /// A 20 by 20 square with a 10 by 10 square hole in its middle, organized and arranged.
+        /// A 20 by 20 square from (at, at) with a 10 by 10 square hole in its middle, organized and
+        /// arranged.
         /// </summary>
-        static Slice SquareWithHole()
+        static Slice SquareWithHole(float at = 0)
         {
             Slice slice = new Slice(1);
-            slice.paths = new List<SegmentPath> { Square(5, 5, 10), Square(0, 0, 20) };
+            slice.paths = new List<SegmentPath> { Square(at + 5, at + 5, 10), Square(at, at, 20) };
             slice.Organize();
             slice.RearrangeRange();
             return slice;
@@ -104,6 +105,7 @@ namespace Tests
             Assert.NotEmpty(infill);
             foreach (GraphicsPath path in infill)
             {
+                Assert.DoesNotContain(path.PathTypes, type => (type & (byte)PathPointType.CloseSubpath) != 0);
                 foreach (PointF point in path.PathPoints)
                 {
                     Assert.InRange(point.X, -0.01f, 20.01f);
@@ -112,6 +114,11 @@ namespace Tests
                 }
             }
             Assert.Empty(slice.GetInfillPath(outline, 1, pattern, 0, 0.4f, 30));
+
+            // A region far from the origin gets its pattern too.
+            Slice away = SquareWithHole(100);
+            away.GetGraphicsPath(out outline);
+            Assert.NotEmpty(away.GetInfillPath(outline, 1, pattern, 20, 0.4f, 30));
         }
 
         [Fact]

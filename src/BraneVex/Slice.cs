@@ -510,6 +510,7 @@ namespace BraneVex
             Matrix m = new Matrix();
             m.RotateAt(Angle, offsetp);
             g_path.Transform(m);
+            m.Dispose();
 
             return MakeInfill(g_path, solution, gap);
         }
@@ -564,6 +565,7 @@ namespace BraneVex
             Matrix m = new Matrix();
             m.RotateAt(Angle, offsetp);
             g_path.Transform(m);
+            m.Dispose();
 
             return MakeInfill(g_path, solution, gap);
         }
@@ -667,6 +669,7 @@ namespace BraneVex
             Matrix m = new Matrix();
             m.RotateAt(Angle, offsetp);
             g_path.Transform(m);
+            m.Dispose();
 
             // The honeycomb joining tolerance is half the row pitch, because rows carry two
             // interleaved halves.
@@ -882,11 +885,12 @@ namespace BraneVex
 
             Matrix m = new Matrix();
             m.RotateAt(Angle, offsetp);
-            // GDI+ applies these in reverse order of call, using prepend. The translate is applied
-            // first, then scale, then rotation.
+            // GDI+ applies these in reverse order of call, using prepend. The translate to the
+            // square's corner is applied first, then scale, then rotation.
             m.Scale(scale, scale);
-            m.Translate((float)(-diagLength / scale), (float)(-diagLength / scale)); 
+            m.Translate(Drect.Left / scale, Drect.Top / scale);
             g_path.Transform(m);
+            m.Dispose();
 
             return MakeInfill(g_path, solution, gap);
         }
@@ -930,6 +934,8 @@ namespace BraneVex
             {
                 clipAreas.Add(clipArea);
             }
+            // The pattern is not read again, so its GDI+ handle is freed here.
+            clipPath.Dispose();
 
             Clipper c = new Clipper();
             c.AddPaths(solution, PolyType.ptSubject, true);
@@ -1001,7 +1007,7 @@ namespace BraneVex
                         if (idx == 0)
                             pts_type.Add((byte)PathPointType.Start);
                         else if (idx == cnt - 1)
-                            pts_type.Add((byte)(PathPointType.CloseSubpath | PathPointType.Line));
+                            pts_type.Add((byte)PathPointType.Line);
                         else
                             pts_type.Add((byte)PathPointType.Line);
 
