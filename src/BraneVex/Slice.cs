@@ -581,7 +581,7 @@ namespace BraneVex
 
             // Edge length derived from the cell size. 1.732 approximates √3. For size 3.5, r = 4 ×
             // 3.5 / 2 / 1.732, which is about 4.04.
-            float r = (float)(4.0f * ( size / 2.0f / 1.732f ));
+            float r = 4.0f * ( size / 2.0f / 1.732f );
 
             float rh = r * 0.5f;
 
@@ -630,7 +630,7 @@ namespace BraneVex
 
             // The horizontal advance per segment, 1.5 × r, matches the x span of the five points
             // that SegemntHoneyComb returns.
-            float step = (float)(4.0f * (interval / 2.0f / 1.732f)) * 1.5f;
+            float step = 4.0f * (interval / 2.0f / 1.732f) * 1.5f;
             List<PointF> ptNList = new List<PointF>();
             List<PointF> ptPList = new List<PointF>();
 
@@ -774,11 +774,10 @@ namespace BraneVex
         private List<PointF> make_wave(List<PointF> one_period, double width, double height, double offset, double scaleFactor, double z_cos, double z_sin, bool vertical, bool flip)
         {
             List<PointF> wave;
-            List<PointF> one_period_ = one_period;
 
             {
-                wave = new List<PointF>(one_period_.Count);
-                foreach (PointF p in one_period_)
+                wave = new List<PointF>(one_period.Count);
+                foreach (PointF p in one_period)
                 {
                     PointF p2 = new PointF(p.X, p.Y);
                     p2.Y += (float)offset;
@@ -819,16 +818,15 @@ namespace BraneVex
 
 
             double infillDistance = interval * 0.02;
-            double acceleration = 2.44;
-            double printSpeed = 0.2;
-            double printFlow = 0.1;
-            double HalfSurface = Math.Max(0, (printFlow * acceleration));
+            double densityAdjust = 2.44;
+            double maxTolerance = 0.2;
+            double density = 0.1;
+            double adjustedDensity = Math.Max(0, (density * densityAdjust));
 
             double phase_step = Math.PI;
             double tol = Math.PI / 2;
-            double printSpeedScaled = scale_(infillDistance) / HalfSurface;
-            double maxOffRot = Math.Min(infillDistance / 2, printSpeed) / unscale(printSpeedScaled);
-            double scaleFactor = scale_(infillDistance) / HalfSurface;
+            double scaleFactor = scale_(infillDistance) / adjustedDensity;
+            double tolerance = Math.Min(infillDistance / 2, maxTolerance) / unscale(scaleFactor);
 
 
 
@@ -840,7 +838,7 @@ namespace BraneVex
             // The phase comes from the layer index, not the slice z. z_angle decides which axis
             // the waves follow on this layer.
             double z = scale_(LayerZ * 0.1f);
-            double z_angle = z / printSpeedScaled;
+            double z_angle = z / scaleFactor;
             double z_sin = Math.Sin(z_angle);
             double z_cos = Math.Cos(z_angle);
             bool vertical = Math.Abs(z_sin) <= Math.Abs(z_cos);
@@ -860,23 +858,23 @@ namespace BraneVex
                 areaHeight = swap;
             }
 
-            List<PointF> one_period2 = make_one_period(areaWidth, printSpeedScaled, z_cos, z_sin, vertical, flip, maxOffRot);
+            List<PointF> one_period2 = make_one_period(areaWidth, scaleFactor, z_cos, z_sin, vertical, flip, tolerance);
             flip = !flip;
-            List<PointF> one_period4 = make_one_period(areaWidth, printSpeedScaled, z_cos, z_sin, vertical, flip, maxOffRot);
+            List<PointF> one_period4 = make_one_period(areaWidth, scaleFactor, z_cos, z_sin, vertical, flip, tolerance);
 
             GraphicsPath g_path = new GraphicsPath();
             // Two waves per iteration, at offsets y and y + π. The second one is sorted in reverse
             // so the pair reads as a zig-zag.
             for (double y = startx; y < endx + EPSILON; y += phase_step)
             {
-                List<PointF> wave = make_wave(one_period2, areaWidth, areaHeight, y, printSpeedScaled, z_cos, z_sin, vertical, flip);
+                List<PointF> wave = make_wave(one_period2, areaWidth, areaHeight, y, scaleFactor, z_cos, z_sin, vertical, flip);
 
                 g_path.AddLines(wave.ToArray());
 
                 y += phase_step;
                 if (y < endx + EPSILON)
                 {
-                    wave = make_wave(one_period4, areaWidth, areaHeight, y, printSpeedScaled, z_cos, z_sin, vertical, flip);
+                    wave = make_wave(one_period4, areaWidth, areaHeight, y, scaleFactor, z_cos, z_sin, vertical, flip);
                     if (vertical) wave.Sort(new Comparison<PointF>((PointF a, PointF b) => a.Y > b.Y ? -1 : 1));
                     else wave.Sort(new Comparison<PointF>((PointF a, PointF b) => a.X > b.X ? -1 : 1));
                     g_path.AddLines(wave.ToArray());
@@ -917,7 +915,7 @@ namespace BraneVex
 
                 // Pattern points are already in scaled units, so they are converted without
                 // another multiply.
-                clipArea.Add(new IntPoint((double)point.X, (double)point.Y));
+                clipArea.Add(new IntPoint(point.X, point.Y));
 
                 // A type above Line carries a flag such as CloseSubpath, which marks the end of a
                 // figure.
