@@ -20,7 +20,7 @@ namespace Utils
                 // Substring throws when there is no dot, or when the dot comes before the last
                 // underscore, and the name then gets -1 too.
                 string v = filename.Substring(iFrom+1, iEnd - iFrom - 1);
-                x = Convert.ToInt32(v.ToString());
+                x = Convert.ToInt32(v);
             }
             catch
             {

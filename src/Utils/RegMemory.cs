@@ -317,10 +317,7 @@ namespace Utils
             RegMemory.GetFilesHistoryList currentFilesHistoryList = new RegMemory.GetFilesHistoryList(extensionLabel, 25);
             int counter = 0;
 
-            // This first button is replaced on the next line before it is used.
             ToolStripDropDownButton tsddbChild = new ToolStripDropDownButton();
-
-            tsddbChild = new ToolStripDropDownButton();
             tsddbChild.Name = "OPEN NEW." + extensionLabel;
             tsddbChild.Tag = "OPEN ." + extensionLabel;
             tsddbChild.Text = "OPEN " + extensionLabel;
@@ -475,7 +472,6 @@ namespace Utils
                 supportedFiles.fileHistoryList.RemoveLast();
             }
 
-            GetFilesHistoryList copiedHistory = new GetFilesHistoryList("dUMMY", 25);
             foreach (HistoryFile item in supportedFiles.fileHistoryList)
             {
                 if (item.file != FileNameToAddToRecentFileList)
@@ -544,12 +540,11 @@ namespace Utils
         public static void SaveLastdirectoryUsed(string FileTypeExtension, string fileName)
         {
             string urKey = FileTypeExtension + "Directory";
-            string recVal = fileName;
             // An empty directory, such as the one Path.GetDirectoryName gives for a bare file
             // name, is not recorded, so the previous value is kept.
-            if (recVal == "") return;
+            if (fileName == "") return;
             RegistryKey rk = Registry.CurrentUser.CreateSubKey("SOFTWARE\\Repetrel");
-            rk.SetValue(urKey, recVal);
+            rk.SetValue(urKey, fileName);
             rk.Close();
         }
 
@@ -761,11 +756,10 @@ namespace Utils
 
             if (state == "Normal")
             {
-                bool oltest = IsVisibleOnAnyScreen(loc);
                 bool orecttest = IsVisibleOnAnyScreen(rect);
                 // A normal window is placed only if its rectangle overlaps some screen's working
                 // area, so a window saved on a monitor that is now gone opens at its default
-                // place. The point test result is not used.
+                // place.
                 if (orecttest)
                 {
                     f.StartPosition = FormStartPosition.Manual;

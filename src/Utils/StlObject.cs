@@ -280,8 +280,7 @@ namespace Utils
                     tri.z_angle = Coord3D.AngleBetween(Vector3.UnitZ, tri.normal);
                     Faces.Add(tri);
 
-                    // Read only to step past the 2-byte attribute field.
-                    UInt16 l = BitConverter.ToUInt16(bytes, m);
+                    // Steps past the 2-byte attribute field.
                     m += 2;
 
                     maxX = tri.p1.X > maxX ? tri.p1.X : maxX;
@@ -352,7 +351,7 @@ namespace Utils
                         tri.z_angle = Coord3D.AngleBetween(Vector3.UnitZ, tri.normal);
                         Faces.Add(tri);
 
-                        UInt16 l = r.ReadUInt16();
+                        r.ReadUInt16();
 
                         maxX = tri.p1.X > maxX ? tri.p1.X : maxX;
                         maxX = tri.p2.X > maxX ? tri.p2.X : maxX;
