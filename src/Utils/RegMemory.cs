@@ -399,19 +399,6 @@ namespace Utils
             {
                 return false;
             }
-            FileAttributes attr = File.GetAttributes(FileToRegeister);
-            if ((attr & FileAttributes.Directory) == FileAttributes.Directory)
-            {
-                //is directory
-            }
-            else
-            {
-                //is file
-                if (!File.Exists(FileToRegeister)){
-                    return false;
-                }
-
-            }
             SaveToRecentFileHistory(FileToRegeister);
             return true;
         }
